@@ -168,9 +168,8 @@ public class Submarine : MonoBehaviour {
     {
         submarineHealth -= damage;
 
-        // Death needs health strictly below 0; landing exactly on 0 keeps the submarine alive but
-        // stops regeneration.
-        if (submarineHealth < 0) {
+        // Health at or below 0 ends the game.
+        if (submarineHealth <= 0) {
             submarineHealth = 0f;
             submarineAlive = false;
             clip = Resources.Load("audio/Defeat", typeof(AudioClip)) as AudioClip;

@@ -205,10 +205,12 @@ public class GameTests
         Assert.Equal(2, Count("Drowning_sound_effect"));
     }
 
-    [Fact]
-    public void DeathStopsEverythingAndLoadsGameOver()
+    [Theory]
+    [InlineData("mine")]
+    [InlineData("Terrain")]
+    public void DeathStopsEverythingAndLoadsGameOver(string lastHit)
     {
-        Do("play", "hit mine", "hit mine", "hit mine", "hit mine");
+        Do("play", "hit mine", "hit mine", "hit mine", "hit " + lastHit);
         Assert.Equal(1, Count("Defeat"));
         var score = Settings.settings.currentScore;
         Assert.StartsWith("Game: health 0,", Do("key UpArrow 1"));
