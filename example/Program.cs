@@ -153,8 +153,9 @@ public static class Host
         var game = GameObject.Find("Submarine")?.GetComponent<Submarine>();
         if (game != null)
             return $"{SceneManager.activeScene}: health {game.lblHealthValue.text}, oxygen {game.lblOxygenValue.text}, sonar {game.lblSonarValue.text}, count {game.lblCircleSonarValue.text}, at {game.transform.position}, paused {game.gamePaused}";
-        if (GameObject.Find("music") != null)
-            return $"{SceneManager.activeScene}: music {GameObject.Find("music").GetComponent<Slider>().value}, sfx {GameObject.Find("sfx").GetComponent<Slider>().value}, extraLight {GameObject.Find("extraLight").GetComponent<Toggle>().isOn}";
+        var music = GameObject.Find("music")?.GetComponent<Slider>();
+        if (music != null)
+            return $"{SceneManager.activeScene}: music {music.value}, sfx {GameObject.Find("sfx").GetComponent<Slider>().value}, extraLight {GameObject.Find("extraLight").GetComponent<Toggle>().isOn}";
         return SceneManager.activeScene;
     }
 }
