@@ -138,6 +138,7 @@ public class Submarine : MonoBehaviour {
                 DestroyObject(contact.otherCollider.gameObject);
                 clip = Resources.Load("audio/Steam", typeof(AudioClip)) as AudioClip;
                 audioSource.PlayOneShot(clip);
+                break;
             }
  
           
@@ -146,6 +147,7 @@ public class Submarine : MonoBehaviour {
                 DestroyObject(contact.otherCollider.gameObject);
                 clip = Resources.Load("audio/Mine", typeof(AudioClip)) as AudioClip;
                 audioSource.PlayOneShot(clip);
+                break;
             }
 
             

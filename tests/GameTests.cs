@@ -144,6 +144,15 @@ public class GameTests
         Assert.Equal(heard, output.ToString());
         Do("hit mine", "hit mine");
         Assert.Equal((1, 1, 3, 1), (Count("Steam"), Count("carpma_metal_2"), Count("Mine"), Count("Metal_Cracking")));
+
+        Do("play", "wait 50");
+        foreach (var tag in new[] { "mine", "oxygenTank" })
+        {
+            var contact = new ContactPoint { otherCollider = new GameObject(tag) { tag = tag }.AddComponent<Collider>() };
+            GameObject.Find("Submarine").SendMessage("OnCollisionEnter", new Collision { contacts = new[] { contact, contact } });
+        }
+        Assert.Contains("health 70, oxygen 90,", Do("wait 0.02"));
+        Assert.Equal((2, 4), (Count("Steam"), Count("Mine")));
     }
 
     [Fact]
