@@ -86,7 +86,7 @@ public class MapController : MonoBehaviour {
         GameObject newMapSet = maps[nextMapIndex];
 
         // The pool entries may be inactive templates, so the clone is activated explicitly below.
-        GameObject newLoaded = Instantiate(newMapSet, newMapSetPosition,newMapSet.transform.rotation, activeMapsContainer.transform.transform);
+        GameObject newLoaded = Instantiate(newMapSet, newMapSetPosition,newMapSet.transform.rotation, activeMapsContainer.transform);
         newLoaded.SetActive(true);
     }
 }
