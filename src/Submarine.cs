@@ -250,7 +250,7 @@ public class Submarine : MonoBehaviour {
         lblOxygenValue.text = oxygenLevel.ToString("F0");
         lblSonarValue.text = SonarCharge.ToString("F2");
 
-        imgHealthCircle.fillAmount = submarineHealth / 100;
+        imgHealthCircle.fillAmount = submarineHealth / fullHealth;
         imgOxygenCircle.fillAmount = oxygenLevel / 100;
 
         // The ring shows the fraction of the next charge; whole values such as 3.0 give 0
