@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Each job through the example's scenes and commands, then the rules they rest on. The engine's
+/// Each feature through the example's scenes and commands, then the rules they rest on. The engine's
 /// state is static, so they stay in this one class, which runs one test at a time.
 /// </summary>
 public class GameTests
